@@ -39,6 +39,10 @@ namespace Citect_Project_Cleaner
 		
 		private float _ColorAngle = 30F;
 		
+		public frmGradientBase()
+		{
+			InitializeComponent();
+		}
 		
 		protected override void OnPaintBackground(PaintEventArgs pevent)
 		{
