@@ -43,7 +43,7 @@ namespace Ini
 		// The key's value in that section, or "" where the file, the section or the key is missing.
 		public string IniReadValue(string Section, string Key)
 		{
-			List<string> lines = new List<string>(ReadLines());
+			string[] lines = ReadLines();
 			int iEnd;
 			int iKey = FindKey(lines, Section, Key, out iEnd);
 			if (iKey == -1)
@@ -61,7 +61,7 @@ namespace Ini
 
 		// Returns the line that holds Key in Section, or -1. iEnd is the line after the section's
 		// last entry, where a new key goes, or -1 when the section is missing.
-		private static int FindKey(List<string> lines, string Section, string Key, out int iEnd)
+		private static int FindKey(IList<string> lines, string Section, string Key, out int iEnd)
 		{
 			iEnd = -1;
 			bool bInSection = false;

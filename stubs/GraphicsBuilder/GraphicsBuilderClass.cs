@@ -42,12 +42,12 @@ namespace GraphicsBuilder
 		public string ProjectFirst()
 		{
 			iProject = 0;
-			return Step(Projects.ToArray(), iProject);
+			return Step(Projects, iProject);
 		}
 
 		public string ProjectNext()
 		{
-			return Step(Projects.ToArray(), ++iProject);
+			return Step(Projects, ++iProject);
 		}
 
 		public void ProjectSelect(string sName)
@@ -103,9 +103,9 @@ namespace GraphicsBuilder
 		}
 
 		// Past the last entry the editor's automation call fails, as Citect's does.
-		private static string Step(string[] sNames, int i)
+		private static string Step(IList<string> sNames, int i)
 		{
-			if (i >= sNames.Length)
+			if (i >= sNames.Count)
 			{
 				throw new COMException("No more projects");
 			}
