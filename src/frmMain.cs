@@ -346,15 +346,17 @@ namespace Citect_Project_Cleaner
 			ProjectsInCitect = new ArrayList();
 
 			// Remember the editor's current project so it can be restored once the list is built.
-			string sBackup = gp.ProjectSelected();
+			string sBackup;
 			try
 			{
+				sBackup = gp.ProjectSelected();
 				gp.ProjectSelect(gp.ProjectFirst());
 			}
 			catch
 			{
 				MessageBox.Show("Error while interfacing with Citect,\n please make sure Citect is ready to receive commands","Error in interface",MessageBoxButtons.OK,MessageBoxIcon.Hand);
 				Application.Exit();
+				return;
 			}
 
 			AddProjectToList(gp.ProjectSelected());
@@ -384,7 +386,7 @@ namespace Citect_Project_Cleaner
 				j++;
 			}
 
-			cmbProjects.SelectedIndex = iMain!=-1?iMain:0;
+			cmbProjects.SelectedIndex = iMain!=-1?iMain:(cmbProjects.Items.Count>0?0:-1);
 			// Restore the project that was selected before enumeration moved the editor through
 			// every project.
 			gp.ProjectSelect(sBackup);
@@ -420,15 +422,23 @@ namespace Citect_Project_Cleaner
 		private void Process_Folder(string sPath)
 		{
 			UpdateStatusText("Starting");
-			System.IO.DirectoryInfo sFolder = new System.IO.DirectoryInfo(sPath);
-			Clean_Folder(sPath);
-			if (chkSubFolders.Checked)
+			try
 			{
-				foreach(DirectoryInfo d in sFolder.GetDirectories())
+				System.IO.DirectoryInfo sFolder = new System.IO.DirectoryInfo(sPath);
+				Clean_Folder(sPath);
+				if (chkSubFolders.Checked)
 				{
-					// Recurses into every level of sub-folders while the checkbox stays ticked.
-					Process_Folder(sPath + "\\" + d.Name);
+					foreach(DirectoryInfo d in sFolder.GetDirectories())
+					{
+						// Recurses into every level of sub-folders while the checkbox stays ticked.
+						Process_Folder(sPath + "\\" + d.Name);
+					}
 				}
+			}
+			catch
+			{
+				// A folder that is missing or cannot be listed is skipped, like a file that cannot
+				// be deleted.
 			}
 			UpdateStatusText("Done cleaning folders");
 		}

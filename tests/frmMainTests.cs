@@ -171,6 +171,9 @@ namespace CitectProjectCleaner.Tests
 			Get<TextBox>(f, "txtFolder").Text = "";
 			Assert.Equal(new string[] {"ProjectCompile M_Plant"}, Clean(f));
 			Assert.Equal(new string[] {"Sub/Deep/f.gwl", "Sub/e.ndx", "a.ndx", "keep.dbf"}, FilesIn(sProject));
+
+			Get<TextBox>(f, "txtFolder").Text = Path.Combine(sDir, "Missing");
+			Assert.Equal(new string[] {"ProjectCompile M_Plant"}, Clean(f));
 		}
 
 		[Fact]
